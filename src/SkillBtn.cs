@@ -1,0 +1,42 @@
+using UnityEngine;
+
+public class SkillBtn : MonoBehaviour {
+
+	public Renderer Base;
+	public Renderer Pannel1;
+	public Renderer Pannel2;
+
+	float size = 2048;
+
+	public void View(bool view){
+		Pannel1.enabled = view;
+		Pannel2.enabled = view;
+		Base.enabled = view;
+		GetComponent<Collider>().enabled = view;
+		SetPannel(0, 0);
+	}
+	
+	public void SetPannel(int num1, int numt){
+		// Values 5 and up skip 9 cells in the atlas.
+		numt = (numt<5? numt:numt+9);
+		TexSet(Pannel1, num1, true, 32, 32, 30);
+		TexSet(Pannel2, numt, true, 32, 32, 30);
+	}
+
+	public void TexSet(Renderer Obj, int num, bool right_turn, int n_x, int n_y, int length){
+		Vector2 w;
+		int turb = 0;
+			if(right_turn && num < 0){
+			turb = Mathf.CeilToInt(num*-1f/length);
+			num += length*turb;
+			}
+
+			if(right_turn){
+			w = new Vector2(n_x/size*(num%length), -1*(n_y/size)*(Mathf.FloorToInt(num/length)-turb));
+			}else{
+			w = new Vector2(n_x/size*Mathf.FloorToInt(num/length), -1*(n_y/size)*(num%length));		
+			}
+
+		Obj.material.SetTextureOffset("_MainTex", w);
+	}
+}
