@@ -135,7 +135,7 @@ public class ClickCheck : MonoBehaviour {
 	/// <summary>
 	/// Call every frame; mode is the look applied on press, mode2 the look on release.
 	/// </summary>
-	public void BtnOn(int mode,int mode2){
+	public void BtnOn(int mode,int mode2 = -1){
 		// One frame after a release has been reported, the press state is cleared so the next tap
 		// can start.
 		if (on_check && on_once) {

@@ -799,15 +799,15 @@ public class GameMain : MonoBehaviour {
 			if (save < save_val) {
 				Save.data.menu_top [ UI.GetSaveId() * Save.data.menu_top_wide] = save_val;
 				// Only the star gain over the previous best is added, so replays never count stars
-				// twice.
-				Save.data.star += (save_val - save);
+				// twice; an open stage (status 1) had no stars yet.
+				Save.data.star += (save_val - (save < 2 ? 2 : save));
 
 				CheckStar ();
 
 				num = (int)Save.data.menu_top [ UI.GetSaveMapId() * Save.data.menu_top_wide + 1];
-				Save.data.menu_top [ UI.GetSaveMapId() * Save.data.menu_top_wide + 1] = num + (save_val - save);
+				Save.data.menu_top [ UI.GetSaveMapId() * Save.data.menu_top_wide + 1] = num + (save_val - (save < 2 ? 2 : save));
 				num = (int)Save.data.menu_top [ UI.GetSaveMapAll() * Save.data.menu_top_wide + 1];
-				Save.data.menu_top [ UI.GetSaveMapAll() * Save.data.menu_top_wide + 1] = num + (save_val - save);
+				Save.data.menu_top [ UI.GetSaveMapAll() * Save.data.menu_top_wide + 1] = num + (save_val - (save < 2 ? 2 : save));
 			}
 
 
@@ -1001,6 +1001,7 @@ public class GameMain : MonoBehaviour {
 		if (UI.CheckGirlBtnOn () ) {
 			UI.GirlTouch ();
 			UI.GirlJump ();
+			UI.SetGirlFace (1);
 
 			girl_timer = 100;
 		}

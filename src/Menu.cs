@@ -148,8 +148,8 @@ public class Menu : MonoBehaviour {
 					}else if(num6 == -2){
 						MenuNum.text = string.Empty;
 					}else{
-						// Shows the days elapsed since num6 on the play-day counter.
-						MenuNum.text = (Save.data.play_days - num6).ToString() + "++";
+						// Shows the days left until the opening day num6.
+						MenuNum.text = (num6 - Save.data.play_days).ToString() + "++";
 					}
 				}else if(num4 == -3){
 					MenuNum.text = string.Empty;
