@@ -314,16 +314,6 @@ public class JobTests {
 		Assert.Equal ((1, 1), (Status (22), Status (101)));
 	}
 
-	// Presses on the result screen until the mark shows; returns the presses that filled the milk.
-	static int Milk () {
-		int presses = 0;
-		for (; presses < 20 && !R ("ResultMark").enabled; presses++) {
-			Tap ("Btn");
-			Wait (40);
-		}
-		return presses;
-	}
-
 	[Fact]
 	public void J16_MilkingFillsBottlesAndShippingPays () {
 		Stage ();

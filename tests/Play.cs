@@ -71,6 +71,25 @@ public class Play {
 		Wait (40);
 	}
 
+	// Presses on the result screen until the mark shows; returns the presses that filled the milk.
+	public static int Milk () {
+		int presses = 0;
+		for (; presses < 20 && !R ("ResultMark").enabled; presses++) {
+			Tap ("Btn");
+			Wait (40);
+		}
+		return presses;
+	}
+
+	// Milks, shows the price and ships it.
+	public static void Ship () {
+		Milk ();
+		Wait (30);
+		Tap ("Btn");
+		Tap ("SyukkaBtn");
+		Wait (100);
+	}
+
 	public static void ClearBoard () {
 		for (int i = 0; i < 60 && TilesLeft.Length > 0; i++)
 			TapTile (TilesLeft [0]);
