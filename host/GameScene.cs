@@ -36,13 +36,14 @@ public static class GameScene {
 		"Hips/LeftUpperLeg/LeftLowerLeg/LeftFoot"
 	};
 
+	// The board lies below the counters that its orbs fly to; the menu and the buttons stand apart.
 	static int buttons, points;
 	static readonly List<GameObject> prefabs = new List<GameObject> ();
 
-	// The board lies below the counters that its orbs fly to; the menu and the buttons stand apart.
 	// Sets the save folder, registers the scene and loads it; the first frame runs the scripts' Start.
 	public static void Start (string save_folder, int seed) {
 		Directory.CreateDirectory (save_folder);
+		// Save joins the path and its file names with no separator: the folder's own ends the path.
 		Application.persistentDataPath = Path.GetFullPath (save_folder) + Path.DirectorySeparatorChar;
 		Application.version = typeof (GameScene).Assembly.GetName ().Version.ToString (3);
 		PlayerLoop.quit = false;
