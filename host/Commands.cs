@@ -26,8 +26,10 @@ public static class Commands {
 		?? throw new ArgumentException ($"no object {name} {k} in the scene");
 
 	// Press on the object, release there the next frame; a button takes a new press a frame later.
-	public static void Tap (string name, int k = 1) {
-		Input.mousePosition = Find (name, k).transform.position;
+	public static void Tap (string name, int k = 1) => Tap (Find (name, k));
+
+	public static void Tap (GameObject g) {
+		Input.mousePosition = g.transform.position;
 		Press (true);
 		Press (false);
 		PlayerLoop.Frame ();

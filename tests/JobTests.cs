@@ -91,9 +91,7 @@ public class JobTests {
 	[Fact]
 	public void J05_BuyPaysThePriceAndOwnsTheItem () {
 		Menu ();
-		Pick (2);
-		Pick (1);
-		Pick (1);
+		BuyItem ();
 		Assert.Equal (200, Save.data.money);
 		Assert.Equal (2, Status (12));
 		Assert.True (R ("ClearR").enabled);
@@ -227,9 +225,7 @@ public class JobTests {
 	[Fact]
 	public void J11_ResetDeletesTheSaveAndRestarts () {
 		Menu ();
-		Pick (2);
-		Pick (1);
-		Pick (1);
+		BuyItem ();
 		Wait (60);
 		Assert.Equal (200, Save.data.money);
 		Pick (3);
@@ -374,9 +370,7 @@ public class JobTests {
 	[Fact]
 	public void J19_SaveKeepsTwoCopiesAndRefusesForeignTypes () {
 		Menu ();
-		Pick (2);
-		Pick (1);
-		Pick (1);
+		BuyItem ();
 		Wait (5);
 		Assert.True (File.Exists (play.folder + "/MenuData2.dat") && File.Exists (play.folder + "/PlayerData1.dat"));
 		play.Restart ();
@@ -392,9 +386,7 @@ public class JobTests {
 		Assert.Equal ("1++", Text ("MenuNum", 7));
 		Pick (7);
 		Assert.Equal (Row (7), Title (7) * 2048, 2);
-		Pick (2);
-		Pick (1);
-		Pick (1);
+		BuyItem ();
 		Wait (5);
 		Save.data.play_last_day--;
 		Save.data.SavePlayerData ();

@@ -64,11 +64,15 @@ public class Play {
 	}
 
 	public static void TapTile (GameObject tile) {
-		Input.mousePosition = tile.transform.position;
-		Input.mouse_held = true;
-		Wait (1);
-		Input.mouse_held = false;
-		Wait (40);
+		Commands.Tap (tile);
+		Wait (39);
+	}
+
+	// From the menu's first page: the shop, item 12, and its buy row.
+	public static void BuyItem () {
+		Pick (2);
+		Pick (1);
+		Pick (1);
 	}
 
 	// Presses on the result screen until the mark shows; returns the presses that filled the milk.
