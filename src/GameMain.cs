@@ -333,6 +333,7 @@ public class GameMain : MonoBehaviour {
 						girl_timer = 100;
 
 						menu_save = true;
+						player_save = true;
 					}
 				}
 				if (selectNum == -9) {
@@ -355,6 +356,7 @@ public class GameMain : MonoBehaviour {
 						girl_timer = 100;
 
 						menu_save = true;
+						player_save = true;
 					}
 				}
 

@@ -134,11 +134,14 @@ public class JobTests {
 		Pick (2);
 		Pick (1);
 		Assert.Equal ((1000, 1), (Level (201), Status (201)));
+		money = Save.data.money;
 		Save.data.money = 0;
 		Wait (60);
 		Pick (2);
 		Pick (1);
 		Assert.Equal ((1000, 1), (Level (201), Status (201)));
+		play.Restart ();
+		Assert.Equal ((1000, money), (Level (201), Save.data.money));
 	}
 
 	[Fact]
