@@ -1,6 +1,9 @@
 using System;
+using System.Collections;
+using System.Collections.Generic;
 using System.IO;
 using System.Linq;
+using System.Reflection;
 using UnityEngine;
 
 [assembly: Xunit.CollectionBehavior (DisableTestParallelization = true)]
@@ -94,9 +97,27 @@ public class Play {
 		Wait (100);
 	}
 
-	public static void ClearBoard () {
+	public static ArrayList Board () => (ArrayList)typeof (UI).GetField ("PannelSet", BindingFlags.NonPublic | BindingFlags.Instance).GetValue (Commands.Find ("UI").GetComponent<UI> ());
+
+	// The size of the same-coloured group that holds the tile, on the board of five tiles a row.
+	static int Group (GameObject tile) {
+		ArrayList board = Board ();
+		int start = board.IndexOf (tile) / 6;
+		var group = new HashSet<int> { start };
+		var open = new Stack<int> (group);
+		while (open.Count > 0) {
+			int t = open.Pop ();
+			foreach (int u in new [] { t - 5, t + 5, t % 5 > 0 ? t - 1 : -1, t % 5 < 4 ? t + 1 : -1 })
+				if (u >= 0 && u < board.Count / 6 && (int)board [u * 6 + 2] == (int)board [start * 6 + 2] && group.Add (u))
+					open.Push (u);
+		}
+		return group.Count;
+	}
+
+	// Taps the first tile left, or the largest group as a player would, until the board is clear.
+	public static void ClearBoard (bool largest = false) {
 		for (int i = 0; i < 60 && TilesLeft.Length > 0; i++)
-			TapTile (TilesLeft [0]);
+			TapTile (largest ? TilesLeft.OrderByDescending (Group).First () : TilesLeft [0]);
 		Wait (60);
 	}
 }

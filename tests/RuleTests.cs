@@ -67,8 +67,6 @@ public class RuleTests {
 		Assert.Equal ("", Text ("MenuNum"));
 	}
 
-	static ArrayList Board () => (ArrayList)typeof (UI).GetField ("PannelSet", BindingFlags.NonPublic | BindingFlags.Instance).GetValue (Part<UI> ("UI"));
-
 	static void Colour (int tile, int colour, int items = 0) {
 		Board () [tile * 6 + 2] = colour;
 		Board () [tile * 6 + 3] = items;
@@ -153,16 +151,20 @@ public class RuleTests {
 		Assert.Equal ((5, 2, 3), ((int)Save.data.menu_top [42], (int)Save.data.menu_top [43], Save.data.star));
 	}
 
+	// Stage 22 tapped tile by tile misses its quota; the largest group each time meets it and opens 23.
 	[Fact]
-	public void StageWithItsQuotaUnmetOpensNothing () {
-		Save.data.menu_top [44] = 1;
-		Menu ();
-		Pick (1);
-		Pick (2);
-		Wait (60);
-		Assert.Equal ("0/1", Text ("PointText", 5));
-		Tap ("NormaBackBtn");
-		ClearBoard ();
-		Assert.Equal ((1, 1, 0, 0), ((int)Save.data.menu_top [44], (int)Save.data.menu_top [45], (int)Save.data.menu_top [46], Save.data.star));
+	public void StageOpensTheNextOnlyWithItsQuotaMet () {
+		foreach (var (largest, status, stars, next) in new [] { (false, 1, 0, 0), (true, 5, 3, 1) }) {
+			Save.data.menu_top [44] = 1;
+			Menu ();
+			Pick (1);
+			Pick (2);
+			Wait (60);
+			Assert.Equal ("0/1", Text ("PointText", 5));
+			Tap ("NormaBackBtn");
+			ClearBoard (largest);
+			Assert.Equal ((status, 1, stars, next), ((int)Save.data.menu_top [44], (int)Save.data.menu_top [45], Save.data.star, (int)Save.data.menu_top [46]));
+			play.Restart ();
+		}
 	}
 }
