@@ -126,9 +126,8 @@ public class Girl : MonoBehaviour {
         Horn.enabled = view;
         Skirt.enabled = view;
         Bell.enabled = view;
-        // Hiding stores -1 as the head id, so SetHair falls back to head 0 until the character is
-        // shown again.
-        SetHead(view ? taget_head_id : -1);
+        // Hiding keeps the head id, so the same head shows again.
+        SetHead(taget_head_id);
         GirlBase.GetComponent<Animator>().enabled = view;
     }
 
@@ -441,8 +440,8 @@ public class Girl : MonoBehaviour {
     int taget_head_id;
 
     /// <summary>
-    /// Shows only the head at index id, and only while visible. A value of -1 hides all of them but
-    /// is still stored, so View(true) has to be called before heads return.
+    /// Shows only the head at index id, and only while visible, so View(true) shows the stored head
+    /// again. A value of -1 hides all of them.
     /// </summary>
     public void SetHead(int id)
     {
@@ -455,7 +454,7 @@ public class Girl : MonoBehaviour {
 
     public void SetHair(int num)
     {
-        // A hidden head (-1) takes its hair texture from index 0.
+        // A head id of -1 takes its hair texture from index 0.
         Head = (Renderer)HeadSet[taget_head_id < 0 ? 0 : taget_head_id];
         TexSet(Head, num, true, 160, 256, 12);
     }
@@ -655,14 +654,14 @@ public class Girl : MonoBehaviour {
         float d_r_z = 0;
 
         // Maps negative angles into 0 to 360 so that halfway blending moves toward the same angle
-        // range as the defaults. The lower-jaw angle is not mapped and keeps its sign.
+        // range as the defaults, for the upper and the lower jaw.
         u_r_x = u_r_x < 0 ? 360 + u_r_x : u_r_x;
         u_r_y = u_r_y < 0 ? 360 + u_r_y : u_r_y;
         u_r_z = u_r_z < 0 ? 360 + u_r_z : u_r_z;
 
-        u_r_x = u_r_x < 0 ? 360 + u_r_x : u_r_x;
-        u_r_y = u_r_y < 0 ? 360 + u_r_y : u_r_y;
-        u_r_z = u_r_z < 0 ? 360 + u_r_z : u_r_z;
+        d_r_x = d_r_x < 0 ? 360 + d_r_x : d_r_x;
+        d_r_y = d_r_y < 0 ? 360 + d_r_y : d_r_y;
+        d_r_z = d_r_z < 0 ? 360 + d_r_z : d_r_z;
 
         m_u_rot = new Vector3(u_r_x,u_r_y,u_r_z);
         m_d_rot = new Vector3(d_r_x,d_r_y,d_r_z);

@@ -139,7 +139,7 @@ public class Menu : MonoBehaviour {
 				MenuNum.text = this.num_data.ToString();
 				// The digit count shrinks the label width: at 5 digits or more each further digit
 				// scales x by 0.87, so 6 digits give 0.87 squared.
-				set = Mathf.CeilToInt(Mathf.Log10(this.num_data));
+				set = Mathf.FloorToInt(Mathf.Log10(this.num_data)) + 1;
 				this.MenuNum.transform.localScale = new Vector3(p.x * (set < 5 ? 1 : Mathf.Pow(0.87f, set-4)), p.y, p.z);
 			}else if(num3 != -1){
 				if(num4 > 0){

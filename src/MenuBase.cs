@@ -125,7 +125,7 @@ public class MenuBase : MonoBehaviour {
 		}else if(this.flick_speed != 0){
 			// Fast flicks fade by 4% per frame and slow ones by 10%; under 0.5 they stop and they
 			// are capped at 13.
-			this.flick_speed = this.flick_speed > 10f ? this.flick_speed * 0.960f : this.flick_speed * 0.900f;
+			this.flick_speed = Mathf.Abs(this.flick_speed) > 10f ? this.flick_speed * 0.960f : this.flick_speed * 0.900f;
 			if(Mathf.Abs(this.flick_speed) < 0.50f){
 				this.flick_speed = 0f;
 			}
@@ -145,7 +145,7 @@ public class MenuBase : MonoBehaviour {
 		}
 		
 		if(this.ScrollBase.transform.position.y > this.target_id_y + this.pannel_pos_y_end){
-			this.ScrollBase.transform.position = new Vector3(this.ScrollBase.transform.localPosition.x,this.target_id_y + this.pannel_pos_y_end,this.ScrollBase.transform.position.z);	
+			this.ScrollBase.transform.position = new Vector3(this.ScrollBase.transform.position.x,this.target_id_y + this.pannel_pos_y_end,this.ScrollBase.transform.position.z);	
 			this.tap_target_pos = this.ScrollBase.transform.position;
 		}
 

@@ -173,7 +173,7 @@ public class Save : MonoBehaviour {
 			// Every load goes through SaveDataBinder, so a file holding any type outside its list
 			// throws instead of being deserialized.
 			bf = new BinaryFormatter{ Binder = new SaveDataBinder() };
-			FileStream file = File.Open(path+"SystemData1.dat", FileMode.Open);
+			using FileStream file = File.Open(path+"SystemData1.dat", FileMode.Open);
 			SystemData SysData = (SystemData)bf.Deserialize(file);
 			file.Close();
 		
@@ -183,7 +183,7 @@ public class Save : MonoBehaviour {
 			MenuDataVer = SysData.MenuDataVer;
 		}else if(File.Exists(path+"SystemData2.dat")){
 			bf = new BinaryFormatter{ Binder = new SaveDataBinder() };
-			FileStream file = File.Open(path+"SystemData2.dat", FileMode.Open);
+			using FileStream file = File.Open(path+"SystemData2.dat", FileMode.Open);
 			SystemData SysData = (SystemData)bf.Deserialize(file);
 			file.Close();
 		
@@ -199,21 +199,21 @@ public class Save : MonoBehaviour {
 		//MenuData
 		if(File.Exists(path+"MenuData"+ MenuDataVer.ToString() +".dat")){
 			bf = new BinaryFormatter{ Binder = new SaveDataBinder() };
-			FileStream file3 = File.Open(path+"MenuData"+ MenuDataVer.ToString() +".dat", FileMode.Open);
+			using FileStream file3 = File.Open(path+"MenuData"+ MenuDataVer.ToString() +".dat", FileMode.Open);
 			ArrayList ScoreDatas = (ArrayList)bf.Deserialize(file3);
 			file3.Close();
 			menu_top = ScoreDatas;
 		}else if(File.Exists(path+"MenuData1.dat")){
 			MenuDataVer = 1;
 			bf = new BinaryFormatter{ Binder = new SaveDataBinder() };
-			FileStream file3 = File.Open(path+"MenuData1.dat", FileMode.Open);
+			using FileStream file3 = File.Open(path+"MenuData1.dat", FileMode.Open);
 			ArrayList ScoreDatas = (ArrayList)bf.Deserialize(file3);
 			file3.Close();
 			menu_top = ScoreDatas;
 		}else if(File.Exists(path+"MenuData2.dat")){
 			MenuDataVer = 2;
 			bf = new BinaryFormatter{ Binder = new SaveDataBinder() };
-			FileStream file3 = File.Open(path+"MenuData2.dat", FileMode.Open);
+			using FileStream file3 = File.Open(path+"MenuData2.dat", FileMode.Open);
 			ArrayList ScoreDatas = (ArrayList)bf.Deserialize(file3);
 			file3.Close();
 			menu_top = ScoreDatas;
@@ -224,7 +224,7 @@ public class Save : MonoBehaviour {
 		//PlayerData
 		if(File.Exists(path+"PlayerData"+ PlayerDataVer.ToString() +".dat")){
 			bf = new BinaryFormatter{ Binder = new SaveDataBinder() };
-			FileStream file = File.Open(path+"PlayerData"+ PlayerDataVer.ToString() +".dat", FileMode.Open);
+			using FileStream file = File.Open(path+"PlayerData"+ PlayerDataVer.ToString() +".dat", FileMode.Open);
 			PlayerData plydata = (PlayerData)bf.Deserialize(file);
 			file.Close();
 
@@ -239,24 +239,28 @@ public class Save : MonoBehaviour {
 		}else if(File.Exists(path+"PlayerData1.dat")){
 			PlayerDataVer = 1;
 			bf = new BinaryFormatter{ Binder = new SaveDataBinder() };
-			FileStream file = File.Open(path+"PlayerData1.dat", FileMode.Open);
+			using FileStream file = File.Open(path+"PlayerData1.dat", FileMode.Open);
 			PlayerData plydata = (PlayerData)bf.Deserialize(file);
 			file.Close();
 
 			money = (plydata.money < 0? plydata.money*-1:plydata.money);
 			star = plydata.star;
 			start_demo = plydata.start_demo;
+			play_days = plydata.play_days;
+			play_last_day = plydata.play_last_day;
 			DefultPlayerData();
 		}else if(File.Exists(path+"PlayerData2.dat")){
 			PlayerDataVer = 2;
 			bf = new BinaryFormatter{ Binder = new SaveDataBinder() };
-			FileStream file = File.Open(path+"PlayerData2.dat", FileMode.Open);
+			using FileStream file = File.Open(path+"PlayerData2.dat", FileMode.Open);
 			PlayerData plydata = (PlayerData)bf.Deserialize(file);
 			file.Close();
 
 			money = (plydata.money < 0? plydata.money*-1:plydata.money);
 			star = plydata.star;
 			start_demo = plydata.start_demo;
+			play_days = plydata.play_days;
+			play_last_day = plydata.play_last_day;
 			DefultPlayerData();
 		}else{
 			ResetPlayerData();

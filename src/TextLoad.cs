@@ -47,7 +47,7 @@ public class TextLoad : MonoBehaviour {
 				int a;
 				if(int.TryParse(Loades[i], out a)){
 					data_1.Add(int.Parse(Loades[i]));
-				}else if(Loades[i].Substring(0,1) != "/"){
+				}else if(!Loades[i].StartsWith("/")){
 					data_1.Add(StringSplit(Loades[i]));
 				}
 			}

@@ -15,15 +15,16 @@ public class Time : MonoBehaviour
         }
     }
 
-    public int DateTime()
+    public long DateTime()
     {
-        int value = System.DateTime.Now.Year;
-        value = (value * 365) + System.DateTime.Now.Month;
-        value = (value * 31) + System.DateTime.Now.Day;
-        value = (value * 24) + System.DateTime.Now.Hour;
-        value = (value * 60) + System.DateTime.Now.Minute;
-        value = (value * 60) + System.DateTime.Now.Second;
-        value = (value * 100) + Mathf.FloorToInt(System.DateTime.Now.Millisecond / 10) % 100;
+        System.DateTime now = System.DateTime.Now;
+        long value = now.Year;
+        value = (value * 365) + now.Month;
+        value = (value * 31) + now.Day;
+        value = (value * 24) + now.Hour;
+        value = (value * 60) + now.Minute;
+        value = (value * 60) + now.Second;
+        value = (value * 100) + Mathf.FloorToInt(now.Millisecond / 10) % 100;
 
         return value;
     }
@@ -37,8 +38,9 @@ public class Time : MonoBehaviour
     public int HourTime()
     {
         // The result is minutes since midnight, 0 to 1439; for example 13:05 gives 785.
-        int value = System.DateTime.Now.Hour;
-        value = (value * 60) + System.DateTime.Now.Minute;
+        System.DateTime now = System.DateTime.Now;
+        int value = now.Hour;
+        value = (value * 60) + now.Minute;
 
         return value;
     }
@@ -46,9 +48,10 @@ public class Time : MonoBehaviour
     public int DayTime()
     {
         // For example, year 1, month 1, day 1 gives (1*365+1)*31+1 = 11347.
-        int value = System.DateTime.Now.Year;
-        value = (value * 365) + System.DateTime.Now.Month;
-        value = (value * 31) + System.DateTime.Now.Day;
+        System.DateTime now = System.DateTime.Now;
+        int value = now.Year;
+        value = (value * 365) + now.Month;
+        value = (value * 31) + now.Day;
 
         return value;
     }

@@ -268,6 +268,11 @@ public class JobTests {
 		Wait (30);
 		Assert.Equal (45, TilesLeft.Length);
 		Assert.True (R ("head02").enabled);
+		Assert.InRange (Commands.Find ("MouthUnderTop").transform.localEulerAngles.x, 270, 360);
+		GirlsPack girls = Commands.Find ("GirlsPack").GetComponent<GirlsPack> ();
+		girls.ForceView (false);
+		girls.ForceView (true);
+		Assert.True (R ("head02").enabled);
 		TapTile (TilesLeft.First (t => t.GetComponent<Renderer> ().material.GetTextureOffset ("_MainTex").x == 0));
 		Wait (60);
 		Assert.InRange (TilesLeft.Length, 1, 40);

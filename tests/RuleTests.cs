@@ -20,7 +20,7 @@ public class RuleTests {
 		var load = new GameObject ("load").AddComponent<TextLoad> ();
 		Assert.Equal (new ArrayList { 1, "a\nb", -2, 3 }, load.Load ("Cells"));
 		Assert.Equal (2, load.LoadWide ());
-		Assert.Throws<ArgumentOutOfRangeException> (() => load.Load ("Empty"));
+		Assert.Equal (new ArrayList { 1, "", 2 }, load.Load ("Empty"));
 	}
 
 	[Fact]
