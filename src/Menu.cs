@@ -24,8 +24,8 @@ public class Menu : MonoBehaviour {
 
 	// Use this for initialization
 	private void Start () {
-		this.defult_color = MenuTittle.GetComponent<Renderer>().material.color;
-		this.defult_color_base = MenuBase.GetComponent<Renderer>().material.color;
+		this.defult_color = MenuTittle.material.color;
+		this.defult_color_base = MenuBase.material.color;
 		SetPannelColor();
 	}
 
@@ -53,24 +53,24 @@ public class Menu : MonoBehaviour {
 	}
 	
 	/// <summary>
-	/// num4 is a coded status: positive values use num6 as a day mark, -3 hides the icon, -4 to
+	/// target is a coded status: positive values use days as a day mark, -3 hides the icon, -4 to
 	/// -9999 is a percentage base, -10000 to -39999 and -40000 to -49999 carry a star threshold in
 	/// the last four digits.
 	/// </summary>
-	public void SetData(int num,int num2,int num3,int num4,int num5,int num6){
-		int set;
-		if(num != -1){
-			TexSet(MenuText,num,false,240,30,61);
+	public void SetData(int text_id,int price,int sub,int target,int top,int days){
+		int digits;
+		if(text_id != -1){
+			TexSet(MenuText,text_id,false,240,30,61);
 			MenuText.enabled = this.data_view;
-			this.sub_data = num3;
+			this.sub_data = sub;
 			off_mode = false;
 
-			if(num3 != -1){
-				if(num4 > 0){
-					if(num6 == -1){
+			if(sub != -1){
+				if(target > 0){
+					if(days == -1){
 						MenuStar.enabled = this.data_view;
-						TexSet(MenuStar,28+num3,false,240,30,61);
-					}else if(num6 == -2){
+						TexSet(MenuStar,28+sub,false,240,30,61);
+					}else if(days == -2){
 						MenuStar.enabled = false;
 						off_mode = true;
 					}else{
@@ -78,14 +78,14 @@ public class Menu : MonoBehaviour {
 						TexSet(MenuStar,14,false,240,30,61);
 						off_mode = true;
 					}
-				}else if(num4 == -3){
+				}else if(target == -3){
 						MenuStar.enabled = false;
-					}else if(num4 <= -4 && num4 > -10000){
+					}else if(target <= -4 && target > -10000){
 					MenuStar.enabled = this.data_view;
 					TexSet(MenuStar,33,false,240,30,61);
-				}else if(num4 <= -20000 && num4 > -30000){
+				}else if(target <= -20000 && target > -30000){
 					
-					if(num5 == 0){
+					if(top == 0){
 						MenuStar.enabled = this.data_view;
 						TexSet(MenuStar,16,false,240,30,61);
 						off_mode = true;
@@ -93,8 +93,8 @@ public class Menu : MonoBehaviour {
 						MenuStar.enabled = this.data_view;
 						TexSet(MenuStar,15,false,240,30,61);
 					}
-				}else if(num4 <= -10000 && num4 > -40000){
-					if(num5 == 0){
+				}else if(target <= -10000 && target > -40000){
+					if(top == 0){
 						MenuStar.enabled = this.data_view;
 						TexSet(MenuStar,16,false,240,30,61);
 						off_mode = true;
@@ -102,11 +102,11 @@ public class Menu : MonoBehaviour {
 						MenuStar.enabled = this.data_view;
 						TexSet(MenuStar,19,false,240,30,61);
 					}
-				}else if(num4 <= -40000 && num4 > -50000){
+				}else if(target <= -40000 && target > -50000){
 					
-					// Threshold example: num4 -40012 gives 12, so with 5 stars saved 7 stars
+					// Threshold example: target -40012 gives 12, so with 5 stars saved 7 stars
 					// remain and the row is drawn in off mode.
-					if((num4 * -1 % 10000) - Save.data.star > 0){
+					if((target * -1 % 10000) - Save.data.star > 0){
 						MenuStar.enabled = this.data_view;
 						TexSet(MenuStar,16,false,240,30,61);
 						off_mode = true;
@@ -126,7 +126,7 @@ public class Menu : MonoBehaviour {
 			
 			// Rows with a sub value use a smaller label placed further left; p holds the matching
 			// base scale.
-			if(num3 != -1){
+			if(sub != -1){
 				MenuNum.transform.localPosition = new Vector3(-0.360f,0.057f,0.01f);
 				p = new Vector3(0.01068082f,0.02254299f,0.02254299f);
 			}else{
@@ -134,46 +134,46 @@ public class Menu : MonoBehaviour {
 				p = new Vector3(0.01419717f,0.02996461f,0.02996461f);
 			}
 			
-			if(num == 24){
-				this.num_data = num2;
+			if(text_id == 24){
+				this.num_data = price;
 				MenuNum.text = this.num_data.ToString();
 				// The digit count shrinks the label width: at 5 digits or more each further digit
 				// scales x by 0.87, so 6 digits give 0.87 squared.
-				set = Mathf.FloorToInt(Mathf.Log10(this.num_data)) + 1;
-				this.MenuNum.transform.localScale = new Vector3(p.x * (set < 5 ? 1 : Mathf.Pow(0.87f, set-4)), p.y, p.z);
-			}else if(num3 != -1){
-				if(num4 > 0){
-					if(num6 == -1){
+				digits = Mathf.FloorToInt(Mathf.Log10(this.num_data)) + 1;
+				this.MenuNum.transform.localScale = new Vector3(p.x * (digits < 5 ? 1 : Mathf.Pow(0.87f, digits-4)), p.y, p.z);
+			}else if(sub != -1){
+				if(target > 0){
+					if(days == -1){
 						MenuNum.text = string.Empty;
-					}else if(num6 == -2){
+					}else if(days == -2){
 						MenuNum.text = string.Empty;
 					}else{
-						// Shows the days left until the opening day num6.
-						MenuNum.text = (num6 - Save.data.play_days).ToString() + "++";
+						// Shows the days left until the opening day.
+						MenuNum.text = (days - Save.data.play_days).ToString() + "++";
 					}
-				}else if(num4 == -3){
+				}else if(target == -3){
 					MenuNum.text = string.Empty;
-				}else if(num4 <= -4 && num4 > -10000){
-					// Percentage of num5 over the coded base: num4 -200 with num5 50 gives 25.
-					MenuNum.text = Mathf.FloorToInt((100 * num5) / (num4 * -1)).ToString() + "++";
-				}else if(num4 <= -10000 && num4 > -40000){
-					if(num5 == 0){
-						MenuNum.text = ((num4 * -1 % 10000) - Save.data.star).ToString();
+				}else if(target <= -4 && target > -10000){
+					// Percentage of top over the coded base: target -200 with top 50 gives 25.
+					MenuNum.text = Mathf.FloorToInt((100 * top) / (target * -1)).ToString() + "++";
+				}else if(target <= -10000 && target > -40000){
+					if(top == 0){
+						MenuNum.text = ((target * -1 % 10000) - Save.data.star).ToString();
 					}else{
-						MenuNum.text = num5.ToString();
+						MenuNum.text = top.ToString();
 					}
-				}else if(num4 <= -40000 && num4 > -50000){
-					if((num4 * -1 % 10000) - Save.data.star > 0){
-						MenuNum.text = ((num4 * -1 % 10000) - Save.data.star).ToString();
+				}else if(target <= -40000 && target > -50000){
+					if((target * -1 % 10000) - Save.data.star > 0){
+						MenuNum.text = ((target * -1 % 10000) - Save.data.star).ToString();
 					}else{
-						MenuNum.text = num5.ToString();
+						MenuNum.text = top.ToString();
 					}
 				}else{
-					MenuNum.text = num5.ToString();
+					MenuNum.text = top.ToString();
 				}
 				this.num_data = -1;
-				set = Mathf.CeilToInt(Mathf.Log10(this.num_data));
-				this.MenuNum.transform.localScale = new Vector3(p.x * (set < 5 ? 1 : Mathf.Pow(0.87f, set-4)), p.y, p.z);
+				digits = Mathf.CeilToInt(Mathf.Log10(this.num_data));
+				this.MenuNum.transform.localScale = new Vector3(p.x * (digits < 5 ? 1 : Mathf.Pow(0.87f, digits-4)), p.y, p.z);
 			}else{
 				this.num_data = -1;
 				MenuNum.text = string.Empty;
@@ -189,9 +189,9 @@ public class Menu : MonoBehaviour {
 	public void SetColor(int num,int color_pattern){
 		// Brightness rises with num, which TapWave gives as up to 72 for the centred row, so 0.8
 		// plus 0.8*72/36 lets the tint go past 1.
-		MenuTittle.GetComponent<Renderer>().material.color = (new Color(0.8f,0.8f,0.8f,1f) + new Color(0.8f,0.8f,0.8f,0f) * num /36);
-		MenuText.GetComponent<Renderer>().material.color = (new Color(0.8f,0.8f,0.8f,1f) + new Color(0.8f,0.8f,0.8f,0f) * num /36);
-		MenuStar.GetComponent<Renderer>().material.color = (new Color(0.8f,0.8f,0.8f,1f) + new Color(0.8f,0.8f,0.8f,0f) * num /36);
+		MenuTittle.material.color = (new Color(0.8f,0.8f,0.8f,1f) + new Color(0.8f,0.8f,0.8f,0f) * num /36);
+		MenuText.material.color = (new Color(0.8f,0.8f,0.8f,1f) + new Color(0.8f,0.8f,0.8f,0f) * num /36);
+		MenuStar.material.color = (new Color(0.8f,0.8f,0.8f,1f) + new Color(0.8f,0.8f,0.8f,0f) * num /36);
 		MenuNum.color = (off_mode ? new Color(0.8f,0.8f,0.6f,1f) : new Color(0.55f,0.61f,0.29f,1f)) + (new Color(0.4f,0.4f,0.4f,0f) * (num-57) /36);
 		// Off mode always uses the fifth colour, the brown one, whatever pattern was passed.
 		Color set_c = (Color)PannelColor[this.off_mode ? 4 : color_pattern];
