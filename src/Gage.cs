@@ -47,22 +47,22 @@ public class Gage : MonoBehaviour {
 	/// row of length cells, then to the next row down. Negative num wraps to earlier rows.
 	/// </summary>
 	public void TexSet(Renderer Obj,int num, bool right_turn, int n_x, int n_y,int length){
-		Vector2 t_size;
+		Vector2 offset;
 
-		int l_counter = 0;
+		int turn_num = 0;
 		if (right_turn == true && num < 0) {
-			l_counter = Mathf.CeilToInt(num/ -1.0f/length);
-			num  += length * l_counter;
+			turn_num = Mathf.CeilToInt(num/ -1.0f/length);
+			num  += length * turn_num;
 
 		}
 
 		if (right_turn == true) {
-			t_size = new Vector2 (n_x / size * (num % length), -1.0f * (n_y / size) * (Mathf.FloorToInt ((float)(num / length)) -l_counter));
+			offset = new Vector2 (n_x / size * (num % length), -1.0f * (n_y / size) * (Mathf.FloorToInt (num / length) -turn_num));
 
 		} else {
-			t_size = new Vector2 (n_x / size * (Mathf.FloorToInt ((float)(num / length))), -1.0f * (n_y / size) * (num % length));
+			offset = new Vector2 (n_x / size * (Mathf.FloorToInt (num / length)), -1.0f * (n_y / size) * (num % length));
 		}
 
-		Obj.material.SetTextureOffset ("_MainTex", t_size);
+		Obj.material.SetTextureOffset ("_MainTex", offset);
 	}
 }

@@ -944,28 +944,28 @@ public class Girl : MonoBehaviour {
     /// </summary>
     void TexSet(Renderer Obj, int num, bool right_turn, int n_x, int n_y, int length)
     {
-        Vector2 tsh;
-        int ofst = 0;
+        Vector2 offset;
+        int turn_num = 0;
 
-        // A negative num is lifted into range by whole runs, and ofst is then subtracted from the
-        // row so the cell lands above row zero. Example: num -1, length 4 gives ofst 1 and num 3,
-        // so the cell is column 3, row -1.
+        // A negative num is lifted into range by whole runs, and turn_num is then subtracted from
+        // the row so the cell lands above row zero. Example: num -1, length 4 gives turn_num 1 and
+        // num 3, so the cell is column 3, row -1.
         if (right_turn && num < 0) {
-            ofst = Mathf.CeilToInt(num * -1f / length);
-            num = num + (length * ofst);
+            turn_num = Mathf.CeilToInt(num * -1f / length);
+            num = num + (length * turn_num);
         }
 
         if (right_turn) {
             // n_x / size is float division because size is a float, so 512 / 2048 gives 0.25. num
             // / length is integer division here; the FloorToInt adds nothing for non-negative num.
-            tsh = new Vector2((n_x / size) * (num % length), -1 * (n_y / size) * (Mathf.FloorToInt(num / length) - ofst));
+            offset = new Vector2((n_x / size) * (num % length), -1 * (n_y / size) * (Mathf.FloorToInt(num / length) - turn_num));
         } else {
-            tsh = new Vector2((n_x / size) * Mathf.FloorToInt(num / length), -1 * (n_y / size) * (num % length));
+            offset = new Vector2((n_x / size) * Mathf.FloorToInt(num / length), -1 * (n_y / size) * (num % length));
         }
 
         // Reading Renderer.material gives this renderer its own material instance, so the offset
         // never reaches other objects that share the asset.
-        Obj.material.SetTextureOffset("_MainTex", tsh);
+        Obj.material.SetTextureOffset("_MainTex", offset);
 
     }
     /// <summary>

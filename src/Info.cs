@@ -27,17 +27,17 @@ public class Info : MonoBehaviour {
 	/// </summary>
 	public void TexSet(Renderer Obj,int num,bool right_turn,int n_x,int n_y,int length){
 		Vector2 offset;
-		int set = 0;
+		int turn_num = 0;
 		
 		// Negative indices are wrapped forward by whole rows, and the row offset is corrected by
-		// the same count: num -5 with length 3 gives set 2 and num 1.
+		// the same count: num -5 with length 3 gives turn_num 2 and num 1.
 		if(right_turn && num < 0){
-			set = Mathf.CeilToInt((float)num * -1 / length);
-			num += length * set;
+			turn_num = Mathf.CeilToInt((float)num * -1 / length);
+			num += length * turn_num;
 		}
 		
 		if(right_turn){
-			offset = new Vector2(n_x / size * (num % length),-1 * (n_y / size) * (Mathf.FloorToInt(num / length) - set));
+			offset = new Vector2(n_x / size * (num % length),-1 * (n_y / size) * (Mathf.FloorToInt(num / length) - turn_num));
 		}else{
 			offset = new Vector2(n_x / size * Mathf.FloorToInt(num / length),-1 * (n_y / size) * (num % length));
 		}

@@ -94,18 +94,18 @@ public class Result : MonoBehaviour {
 	}
 
 	public void TexSet(Renderer Obj, int num, bool right_turn, int n_x, int n_y, int length){
-		Vector2 w;
-		int turb = 0;
+		Vector2 offset;
+		int turn_num = 0;
 			if(right_turn && num < 0){
-			turb = Mathf.CeilToInt(num*-1f/length);
-			num += length*turb;
+			turn_num = Mathf.CeilToInt(num*-1f/length);
+			num += length*turn_num;
 			}
 			if(right_turn){
-			w = new Vector2(n_x/size*(num%length), -1*(n_y/size)*(Mathf.FloorToInt(num/length)-turb));
+			offset = new Vector2(n_x/size*(num%length), -1*(n_y/size)*(Mathf.FloorToInt(num/length)-turn_num));
 			}else{
-			w = new Vector2(n_x/size*Mathf.FloorToInt(num/length), -1*(n_y/size)*(num%length));		
+			offset = new Vector2(n_x/size*Mathf.FloorToInt(num/length), -1*(n_y/size)*(num%length));		
 			}
-			Obj.material.SetTextureOffset("_MainTex", w);
+			Obj.material.SetTextureOffset("_MainTex", offset);
 	}
 
 }

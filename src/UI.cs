@@ -1868,7 +1868,7 @@ public class UI : MonoBehaviour{
 	public void TexSet(Renderer Obj, int num,bool right_turn, int n_x, int n_y, int length){
 		
 
-		Vector2 now;
+		Vector2 offset;
 
 		int turn_num = 0;
 
@@ -1882,12 +1882,12 @@ public class UI : MonoBehaviour{
 
 		if (right_turn) {
 
-			now = new Vector2 (n_x / size * (num % length), -1f * (n_y / size) *  (Mathf.FloorToInt( num / length ) - turn_num) );
+			offset = new Vector2 (n_x / size * (num % length), -1f * (n_y / size) *  (Mathf.FloorToInt( num / length ) - turn_num) );
 		} else {
-			now = new Vector2 (n_x / size * Mathf.FloorToInt( num / length ), -1f * (n_y / size) * (num  % length) );
+			offset = new Vector2 (n_x / size * Mathf.FloorToInt( num / length ), -1f * (n_y / size) * (num  % length) );
 		}
 
-			Obj.material.SetTextureOffset ("_MainTex", now);
+			Obj.material.SetTextureOffset ("_MainTex", offset);
 	}
 
 
