@@ -251,7 +251,7 @@ public class GameMain : MonoBehaviour {
 					Application.Quit ();
 				}
 			} else if (game_mode_now == "Menu") {
-				System.Int32 selectNum = UI.CheckMenu ();
+				int selectNum = UI.CheckMenu ();
 
 				UI.CheckBtn ();
 				ScoreCheck ();
@@ -695,7 +695,7 @@ public class GameMain : MonoBehaviour {
 					// Worked example: progress 50, 60 of 100 target tiles cleared, 3 stars, base
 					// money 1000 gives (1 + 0.5 + 0.009 + 0.1) * 1000 / 10 = 160.9, ceiled to 161,
 					// times 10 = 1610.
-					milk_size = Mathf.CeilToInt((1f + (float)(girl_progress) / 100f + 0.015f * (float)(delete_all) / (float)(UI.GetTargetNum()) + (UI.GetStar() != 3 ? 0f : 0.1f)) * (float)UI.GetBaseMoney() / 10f) * 10;
+					milk_size = Mathf.CeilToInt((1f + girl_progress / 100f + 0.015f * delete_all / UI.GetTargetNum() + (UI.GetStar() != 3 ? 0f : 0.1f)) * UI.GetBaseMoney() / 10f) * 10;
 
 					// milk_value is at least 1; above 10000 the size is divided down by its floor,
 					// so 25000 becomes value 2.5 and size 12500.
@@ -709,7 +709,7 @@ public class GameMain : MonoBehaviour {
 
 					// One press per 200 bust units, rounded up, plus one; bust 430 gives 1 + 3 = 4
 					// presses.
-					milk_push_num = 1 + Mathf.CeilToInt((float)milk_bust / 200f);
+					milk_push_num = 1 + Mathf.CeilToInt(milk_bust / 200f);
 					milk_push_max = milk_push_num;
 					// Integer division leaves a remainder; the last press takes whatever milk_size
 					// still holds, so the whole amount is always paid out.
@@ -1074,7 +1074,7 @@ public class GameMain : MonoBehaviour {
 		}
 
 		//牛乳METを足す
-		if(UI.MilkVolume(Mathf.FloorToInt ((float)milk_volume))) {
+		if(UI.MilkVolume(Mathf.FloorToInt (milk_volume))) {
 			// Each 1000 volume that the UI reports as filled converts into money: milk_value 1.5
 			// gives ceil(150) * 10 = 1500 per step.
 			milk_volume-=1000;
@@ -1104,8 +1104,8 @@ public class GameMain : MonoBehaviour {
 				GirlsPack.Action ("Big");
 				// Adds 20 divided by bust_rate (about 374) to both bust values, so the reward is a
 				// fixed size step regardless of current size.
-				girl_bust_num = Mathf.RoundToInt(20f / bust_rate + (float)girl_bust_num);
-				milk_bust = Mathf.RoundToInt(20f / bust_rate + (float)milk_bust);
+				girl_bust_num = Mathf.RoundToInt(20f / bust_rate + girl_bust_num);
+				milk_bust = Mathf.RoundToInt(20f / bust_rate + milk_bust);
 
 				// Two extra presses worth of milk are added together with two more presses, so the
 				// per-press split stays the same.

@@ -27,7 +27,7 @@ public class GirlsPack : MonoBehaviour {
 
 		// Maps now/max to a 0..100 percentage, floored and clamped: now 3 of max 7 gives 42, any
 		// now above max gives 100, and now of zero or below gives 0.
-		this.Obj.BustSet(now > 0 ? (now <= max ? Mathf.FloorToInt(((float)100 * now) / max) : 100) : 0);
+		this.Obj.BustSet(now > 0 ? (now <= max ? Mathf.FloorToInt((100f * now) / max) : 100) : 0);
 	}
 
 	public void SetBustSet(){
@@ -37,7 +37,7 @@ public class GirlsPack : MonoBehaviour {
 	public void SetLegSize(int now,int max){
 		max = max > 0 ? max : 1;
 		
-		this.Obj.LegSet(now > 0 ? (now <= max ? Mathf.FloorToInt(((float)100 * now) / max) : 100) : 0);
+		this.Obj.LegSet(now > 0 ? (now <= max ? Mathf.FloorToInt((100f * now) / max) : 100) : 0);
 	}
 
 	public void SetLegSet(){
@@ -47,7 +47,7 @@ public class GirlsPack : MonoBehaviour {
 	public void SetBodySize(int now,int max){
 		max = max > 0 ? max : 1;
 		
-		this.Obj.BodySet(now > 0 ? (now <= max ? Mathf.FloorToInt(((float)100 * now) / max) : 100) : 0);
+		this.Obj.BodySet(now > 0 ? (now <= max ? Mathf.FloorToInt((100f * now) / max) : 100) : 0);
 	}
 	
 	public void SetBodySet(){

@@ -28,7 +28,7 @@ public class PointBase : MonoBehaviour {
 		pattern = b_pattern;
 		if(view){
 			PointText.text = num.ToString();
-			TexSet(Base.GetComponent<Renderer>(), pattern, true, 96, 64, 6);
+			TexSet(Base, pattern, true, 96, 64, 6);
 		}
 		if(defult_color == new Color(0,0,0,0))
 		defult_color = PointText.color;
@@ -55,19 +55,19 @@ public class PointBase : MonoBehaviour {
 
 		// A zero maximum outside a panel shows the blank cell 0 with no text.
 		if(num_max == 0 && !paneel_base && view_base){
-			Base.GetComponent<Renderer>().enabled = true;
-			TexSet(Base.GetComponent<Renderer>(), 0, true, 96, 64, 6);
+			Base.enabled = true;
+			TexSet(Base, 0, true, 96, 64, 6);
 			PointText.text = string.Empty;
 		}else if(view_base){
-			Base.GetComponent<Renderer>().enabled = true;
-			TexSet(Base.GetComponent<Renderer>(), pattern, true, 96, 64, 6);
+			Base.enabled = true;
+			TexSet(Base, pattern, true, 96, 64, 6);
 			PointText.text = num.ToString() + ((!paneel_base && num_max != 0)? "/"+ num_max.ToString(): string.Empty);
 			// The text turns yellow once num reaches a nonzero maximum.
 			PointText.color = (num_max == 0 || num_max > num? defult_color: new Color(1,1,0.3f,1));
 			PointText.transform.localScale = new Vector3((num<100 || num_max < 10)? 0.2f: 0.19f, 0.44f, 0.5f);
 		}else{
 			PointText.text = string.Empty;
-			Base.GetComponent<Renderer>().enabled = false;
+			Base.enabled = false;
 		}
 	}
 

@@ -19,26 +19,26 @@ public class UI : MonoBehaviour{
 	/// empty), 3 item count, 4 "plus" child, 5 "mapchip_effect" child. Tile index is x +
 	/// y*pannel_x, with row 0 at the bottom.
 	/// </summary>
-	private System.Collections.ArrayList PannelSet = new System.Collections.ArrayList();
+	private ArrayList PannelSet = new ArrayList();
 	/// <summary>
 	/// Five slots per orb (orb_wide): object, colour (-1 = free slot), points carried, direction,
 	/// speed.
 	/// </summary>
-	private System.Collections.ArrayList OrbSet = new System.Collections.ArrayList();
+	private ArrayList OrbSet = new ArrayList();
 	/// <summary>
 	/// Five collected-item counters, filled by OrbAnime. Colour 3 lands in slot 4 and colour 4 in
 	/// slot 3, matching the counter order used by BaseCounter3 and BaseCounter4.
 	/// </summary>
-	private System.Collections.ArrayList AddSeedSet = new System.Collections.ArrayList();
+	private ArrayList AddSeedSet = new ArrayList();
 	/// <summary>
 	/// Remembered target id per menu page. Page 1 starts at 0 and every other page starts at 1.
 	/// </summary>
-	private System.Collections.ArrayList MenuId = new System.Collections.ArrayList();
+	private ArrayList MenuId = new ArrayList();
 	/// <summary>
 	/// One flag per column, used by PannelUp: 0 means the top tile was empty, so that column shifts
 	/// up this pass.
 	/// </summary>
-	private System.Collections.ArrayList top_lock = new System.Collections.ArrayList();
+	private ArrayList top_lock = new ArrayList();
 
 	public SkillBtn BaseSkill;
 
@@ -142,7 +142,7 @@ public class UI : MonoBehaviour{
 
 	private Vector3 btn_scale;
 
-	private System.Collections.ArrayList MenuData;
+	private ArrayList MenuData;
 	private int MenuDataWide;
 
 	private float interval = 0.75f;
@@ -410,7 +410,7 @@ public class UI : MonoBehaviour{
 		Menu.ViewMenu ();
 	}
 
-	public void SetMenuData(System.Collections.ArrayList data, int wide){
+	public void SetMenuData(ArrayList data, int wide){
 		this.MenuData = data;
 		this.MenuDataWide = wide;
 	}
@@ -1124,8 +1124,8 @@ public class UI : MonoBehaviour{
 
 					rad = (180+rad_plus*l-rad_plus*0.5f) * Mathf.PI / 180;
 					
-					OrbSet[i*orb_wide+3] =(Vector3)new Vector3(Mathf.Sin(rad), Mathf.Cos(rad),0).normalized;
-					OrbSet[i*orb_wide+4] =(float)0.03f;
+					OrbSet[i*orb_wide+3] =new Vector3(Mathf.Sin(rad), Mathf.Cos(rad),0).normalized;
+					OrbSet[i*orb_wide+4] =0.03f;
 
 					Obj = (GameObject)OrbSet[i*orb_wide+0];
 					if( id >= 0 ){
@@ -1229,7 +1229,7 @@ public class UI : MonoBehaviour{
 		return orb_anime_on;
 	}
 
-	public System.Collections.ArrayList GetAddSeed(){
+	public ArrayList GetAddSeed(){
 		return AddSeedSet;
 	}
 
@@ -1388,9 +1388,9 @@ public class UI : MonoBehaviour{
 	/// </summary>
 	private void PannelGroup( int id, int color, string mode ){
 
-		System.Collections.ArrayList list = new System.Collections.ArrayList ();
-		System.Collections.ArrayList lock_list = new System.Collections.ArrayList ();
-		System.Collections.ArrayList clear_list = new System.Collections.ArrayList ();
+		ArrayList list = new ArrayList ();
+		ArrayList lock_list = new ArrayList ();
+		ArrayList clear_list = new ArrayList ();
 
 		for (int d = 0; d < PannelSet.Count / pannel_data_wide; d++) {
 			lock_list.Add (0);
@@ -1506,9 +1506,9 @@ public class UI : MonoBehaviour{
 
 		int color;
 
-		System.Collections.ArrayList list = new System.Collections.ArrayList ();
-		System.Collections.ArrayList OK_list = new System.Collections.ArrayList ();
-		System.Collections.ArrayList lock_list = new System.Collections.ArrayList ();
+		ArrayList list = new ArrayList ();
+		ArrayList OK_list = new ArrayList ();
+		ArrayList lock_list = new ArrayList ();
 
 		for (int d = 0; d < PannelSet.Count / pannel_data_wide; d++) {
 			lock_list.Add (0);
@@ -1531,7 +1531,7 @@ public class UI : MonoBehaviour{
 				list.Add(i);
 				lock_list[i] = match_group;
 				match_num_now = 0;
-				OK_list = new System.Collections.ArrayList();
+				OK_list = new ArrayList();
 				
 				while( list.Count > 0 ){
 					now_id = (int)list[0];
@@ -1582,7 +1582,7 @@ public class UI : MonoBehaviour{
 		int color = 0;
 		int change_id = 0;
 	
-		System.Collections.ArrayList Color_list = new System.Collections.ArrayList ();
+		ArrayList Color_list = new ArrayList ();
 
 
 		for (int i = 0; i < PannelSet.Count / pannel_data_wide; i++) {
@@ -1601,7 +1601,7 @@ public class UI : MonoBehaviour{
 		}
 
 		if (ret_bool) {
-			change_id = UnityEngine.Random.Range (0, Color_list.Count); 
+			change_id = Random.Range (0, Color_list.Count); 
 
 			if (color_change <= 6) {
 				PannelSet [(int)Color_list [change_id] * pannel_data_wide + 2] = color_change;
@@ -1698,7 +1698,7 @@ public class UI : MonoBehaviour{
 	/// Shifts every column whose top tile is empty up by one row and fills row 0 with a new random
 	/// tile. level holds five values per soil level.
 	/// </summary>
-	public void PannelUp(int rare_color_num, int soil_level, int pannel_lv, System.Collections.ArrayList level){
+	public void PannelUp(int rare_color_num, int soil_level, int pannel_lv, ArrayList level){
 		int color_num=0;
 
 		for (int i = pannel_x * (pannel_y - 1); i < pannel_x * pannel_y; i++) {
@@ -1724,9 +1724,9 @@ public class UI : MonoBehaviour{
 					PannelSet [i * pannel_data_wide + 2] = (int)PannelSet [(i - pannel_x) * pannel_data_wide + 2];
 					PannelSet [i * pannel_data_wide + 3] = (int)PannelSet [(i - pannel_x) * pannel_data_wide + 3];
 				} else {
-					int color_rand = UnityEngine.Random.Range (0, 100);
-					int item_rand = UnityEngine.Random.Range (0, 100);
-					int seed_rate_rand = UnityEngine.Random.Range (0, 1000);
+					int color_rand = Random.Range (0, 100);
+					int item_rand = Random.Range (0, 100);
+					int seed_rate_rand = Random.Range (0, 1000);
 
 					int seed_rate_compnar = (int)level [soil_level * 5 + 3];
 
@@ -1734,7 +1734,7 @@ public class UI : MonoBehaviour{
 
 					// item_rand <= level[3] makes a colour-6 tile. Otherwise the cumulative
 					// thresholds in level[0..2] pick colour 2, 3 or 5, and 4 for the rest.
-					PannelSet [i * pannel_data_wide + 2] = (int)(item_rand<=seed_rate_compnar ? 6 : 2 + (color_rand<(int)level [soil_level * 5] ? 0 : (color_rand<(int)level [soil_level * 5] + (int)level [soil_level * 5+1] ? 1 : (color_rand<(int)level [soil_level * 5] + (int)level [soil_level * 5+1] + (int)level [soil_level * 5+2] ? 3 : 2  ) ) ) );
+					PannelSet [i * pannel_data_wide + 2] = item_rand<=seed_rate_compnar ? 6 : 2 + (color_rand<(int)level [soil_level * 5] ? 0 : (color_rand<(int)level [soil_level * 5] + (int)level [soil_level * 5+1] ? 1 : (color_rand<(int)level [soil_level * 5] + (int)level [soil_level * 5+1] + (int)level [soil_level * 5+2] ? 3 : 2  ) ) );
 					
 					if( item_rand<=seed_rate_compnar ){
 						PannelSet [i * pannel_data_wide + 3] = 0;
@@ -1743,7 +1743,7 @@ public class UI : MonoBehaviour{
 						PannelSet [i * pannel_data_wide + 3] = 1;
 						seed_rate_counter -= 1000;
 					}else{
-						PannelSet [i * pannel_data_wide + 3] = (int)(seed_rate_rand>=seed_rate_plus ? 0 : 1 );
+						PannelSet [i * pannel_data_wide + 3] = seed_rate_rand>=seed_rate_plus ? 0 : 1;
 						seed_rate_counter += seed_rate_plus;
 					}
 					
