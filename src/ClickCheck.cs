@@ -52,8 +52,7 @@ public class ClickCheck : MonoBehaviour {
 	}
 
 	public float TapPos(){
-		float tap_pos = 0;
-		return tap_pos;
+		return 0;
 	}
 
 	/// <summary>
@@ -78,13 +77,11 @@ public class ClickCheck : MonoBehaviour {
 	}
 
 	public float GetDragLength(){
-		float length = (UICamera.GetComponent<Camera>().ScreenToWorldPoint(Input.mousePosition)-drag_start_pos).magnitude;
-		return length;
+		return (UICamera.GetComponent<Camera>().ScreenToWorldPoint(Input.mousePosition)-drag_start_pos).magnitude;
 	}
 
 	public float GetDragPosY(){
-		float length = (UICamera.GetComponent<Camera>().ScreenToWorldPoint(Input.mousePosition)-drag_start_pos).y;
-		return length;
+		return (UICamera.GetComponent<Camera>().ScreenToWorldPoint(Input.mousePosition)-drag_start_pos).y;
 	}
 
 	public float GetPosY(){
@@ -108,13 +105,11 @@ public class ClickCheck : MonoBehaviour {
 	}
 
 	public float GetDragPosX(){
-		float length = (UICamera.GetComponent<Camera>().ScreenToWorldPoint(Input.mousePosition)-drag_start_pos).x;
-		return length;
+		return (UICamera.GetComponent<Camera>().ScreenToWorldPoint(Input.mousePosition)-drag_start_pos).x;
 	}
 
 	public float GetDragPosXDirect(){
-		float length = UICamera.GetComponent<Camera>().ScreenToWorldPoint(Input.mousePosition).x;
-		return length;
+		return UICamera.GetComponent<Camera>().ScreenToWorldPoint(Input.mousePosition).x;
 	}
 
 	/// <summary>

@@ -633,8 +633,7 @@ public class GameMain : MonoBehaviour {
 
 		//Field用設定
 
-		int pazzleType = 0;
-		pazzleType = UI.GetPazzleType ();
+		int pazzleType = UI.GetPazzleType ();
 		int data_wide = 6;
 		ArrayList tempPazzleData = new ArrayList ();
 		int i;

@@ -140,10 +140,9 @@ public class Girl : MonoBehaviour {
     public void ModelAnime()
     {
         int bust = bust_size <= 50 ? bust_size : 50; 
-        float dy;
         // dy is the upward move of BustTop1 since last call, times 500. It is only applied when
         // that move is upward (see the check below).
-        dy = (top_pos1 - BustTop1.position).y * -500;
+        float dy = (top_pos1 - BustTop1.position).y * -500;
         // Averaging with swing_add, which is 0.93 times last swing_wide plus any kick, makes the
         // swing decay about 7% per call when nothing feeds it.
         swing_wide = (swing_wide + swing_add) / 2;
@@ -264,11 +263,8 @@ public class Girl : MonoBehaviour {
 
     public bool CheckAnimeNow(string act)
     {
-        bool chk = false;
         // Only sees layer 0, and matches the state's full path under "Base.".
-        chk = (GirlBase.GetComponent<Animator>().GetCurrentAnimatorStateInfo(0).fullPathHash == Animator.StringToHash("Base." + act));
-
-        return chk;
+        return (GirlBase.GetComponent<Animator>().GetCurrentAnimatorStateInfo(0).fullPathHash == Animator.StringToHash("Base." + act));
     }
 
     int talk_mode = 2;

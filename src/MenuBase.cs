@@ -107,20 +107,19 @@ public class MenuBase : MonoBehaviour {
 
 		for(int i = 0; i < Pannels.Count; i++){
 			Obj = (GameObject)Pannels[i];
-			Vector3 set = Obj.transform.position;
+			Vector3 pos = Obj.transform.position;
 			// The panel whose centre lies within half a panel height of the selection line becomes
 			// target_id; if none does the old value stays.
-			if(set.y <= this.target_id_y + pannel_size_y / 2){
-				set = Obj.transform.position;
-				if(set.y >= this.target_id_y - pannel_size_y / 2){
+			if(pos.y <= this.target_id_y + pannel_size_y / 2){
+				if(pos.y >= this.target_id_y - pannel_size_y / 2){
 					this.target_id = i;
 				}
 			}
 		}
 
 		if(this.drag_on){
-			float set = Input.mousePosition.y - tap_position.y;
-			this.flick_speed_input = (this.flick_speed_input + set) / 2;
+			float move_y = Input.mousePosition.y - tap_position.y;
+			this.flick_speed_input = (this.flick_speed_input + move_y) / 2;
 			this.tap_position = Input.mousePosition;
 		}else if(this.flick_speed != 0){
 			// Fast flicks fade by 4% per frame and slow ones by 10%; under 0.5 they stop and they
@@ -197,10 +196,8 @@ public class MenuBase : MonoBehaviour {
 	}
 
 	private Vector3 Target(int num){
-		Vector3 set = new Vector3(0,0,0);
-		set = new Vector3(0.7f,num * pannel_size_y*-1,0f) - (Mathf.Abs(target_id - num) < 6 ?
+		return new Vector3(0.7f,num * pannel_size_y*-1,0f) - (Mathf.Abs(target_id - num) < 6 ?
 		    new Vector3(0.001f * ((6-Mathf.Abs(target_id - num))*(6-Mathf.Abs(target_id - num))) + (this.target_id == num ? 0.20f : 0f),0f,0f): new Vector3(0f,0f,0f));
-		return set;
 	}
 
 	public void SetMenu(int id,ArrayList data,int wide,int pre_btn){
@@ -234,8 +231,7 @@ public class MenuBase : MonoBehaviour {
 
 	public int GetBtnId(){
 		// Returns -1 when target_id lies past the last row instead of indexing out of range.
-		int set = this.target_id * this.menu_data_wide >= this.menu_data.Count ? -1 : (int)this.menu_data[this.target_id*this.menu_data_wide+2];
-		return set;
+		return this.target_id * this.menu_data_wide >= this.menu_data.Count ? -1 : (int)this.menu_data[this.target_id*this.menu_data_wide+2];
 	}
 
 	public int GetModeData(int id){
@@ -364,18 +360,15 @@ public class MenuBase : MonoBehaviour {
 	}
 	
 	public int GetBuyNext(){
-		int set = (int)this.menu_data[this.target_id*this.menu_data_wide+6+this.menu_add+this.menu_interval];
-		return set;
+		return (int)this.menu_data[this.target_id*this.menu_data_wide+6+this.menu_add+this.menu_interval];
 	}
 	
 	public int GetBtnName(){
-		int set = (int)this.menu_data[this.target_id*this.menu_data_wide+5+this.menu_add+this.menu_interval];
-		return set;
+		return (int)this.menu_data[this.target_id*this.menu_data_wide+5+this.menu_add+this.menu_interval];
 	}
 
 	public int GetSubData(int id,int data_id){
-		int set = (int)this.menu_data[id*this.menu_data_wide+7+this.menu_add+(data_id*this.menu_interval)];
-		return set;
+		return (int)this.menu_data[id*this.menu_data_wide+7+this.menu_add+(data_id*this.menu_interval)];
 	}
 
 	public int GetDataId(int save_id){

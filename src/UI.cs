@@ -1633,9 +1633,7 @@ public class UI : MonoBehaviour{
 
 		// Groups smaller than the threshold produce money (colour 0). Larger groups produce colour
 		// - 1.
-		int ret_int = clear_num < compare_border ? 0 : color-1;
-
-		return ret_int;
+		return clear_num < compare_border ? 0 : color-1;
 	}
 
 	public void ResetClearItemNum(){
@@ -1643,9 +1641,7 @@ public class UI : MonoBehaviour{
 	}
 
 	public int GetClearNumColor( int color ){
-		int ret_int = target_color==color ? clear_num : (color==-1 ? clear_num : 0);
-
-		return ret_int;
+		return target_color==color ? clear_num : (color==-1 ? clear_num : 0);
 	}
 
 	public void ResetClearNum(){
@@ -1660,8 +1656,6 @@ public class UI : MonoBehaviour{
 		int color = 0;
 		int count = 0;
 		int drop_flag_count = 0;
-
-		drop_flag_count = 0;
 
 
 		for( int i = 0; i < this.pannel_x; i++ ){
