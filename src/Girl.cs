@@ -44,7 +44,7 @@ public class Girl : MonoBehaviour {
 
     private string action = string.Empty;
     private string pre_action = string.Empty;
-    int action_conter;
+    int action_counter;
 
     int event_talk;
     int event_face;
@@ -127,7 +127,7 @@ public class Girl : MonoBehaviour {
         Skirt.enabled = view;
         Bell.enabled = view;
         // Hiding keeps the head id, so the same head shows again.
-        SetHead(taget_head_id);
+        SetHead(target_head_id);
         GirlBase.GetComponent<Animator>().enabled = view;
     }
 
@@ -212,7 +212,7 @@ public class Girl : MonoBehaviour {
 
     /// <summary>
     /// Fires a queued trigger only when it differs from the last one fired. A repeat only bumps
-    /// action_conter. Either way the queue is cleared, so a trigger fires at most once per queued
+    /// action_counter. Either way the queue is cleared, so a trigger fires at most once per queued
     /// call.
     /// </summary>
     public void AnimeState()
@@ -222,12 +222,12 @@ public class Girl : MonoBehaviour {
                 GirlBase.GetComponent<Animator>().SetTrigger(action);
                 pre_action = action;
                 action = string.Empty;
-                action_conter = 1;
+                action_counter = 1;
                 // Keeps any talk-mode mouth branch from running until SetFace picks a mode from
                 // the new animator state.
                 talk_mode = -1;
             } else {
-                action_conter++;
+                action_counter++;
                 action = string.Empty;
             }
         }
@@ -433,7 +433,7 @@ public class Girl : MonoBehaviour {
         body_anime_on = true;
     }
 
-    int taget_head_id;
+    int target_head_id;
 
     /// <summary>
     /// Shows only the head at index id, and only while visible, so View(true) shows the stored head
@@ -441,7 +441,7 @@ public class Girl : MonoBehaviour {
     /// </summary>
     public void SetHead(int id)
     {
-        taget_head_id = id;
+        target_head_id = id;
         for (int i = 0; i < HeadSet.Count; i++) {
             Head = (Renderer)HeadSet[i];
             Head.enabled = (id == i && view_now);
@@ -451,7 +451,7 @@ public class Girl : MonoBehaviour {
     public void SetHair(int num)
     {
         // A head id of -1 takes its hair texture from index 0.
-        Head = (Renderer)HeadSet[taget_head_id < 0 ? 0 : taget_head_id];
+        Head = (Renderer)HeadSet[target_head_id < 0 ? 0 : target_head_id];
         TexSet(Head, num, true, 160, 256, 12);
     }
 

@@ -32,13 +32,13 @@ public class MenuBase : MonoBehaviour {
 	private int page_id;
 	private int pre_btn_name;
 
-	public void MakePannel(int pos_y,int size_input,int set_num_input){
+	public void MakePannel(int pannel_num,int size_input,int set_num_input){
 		size = size_input;
 		set_num = set_num_input;
 		// Each panel is 0.17 units high per step of size: size 6 gives 1.02.
 		this.pannel_size_y = size * 0.1f * 1.7f;
 
-		for(int i = 0; i < pos_y; i++){
+		for(int i = 0; i < pannel_num; i++){
 		Obj = Instantiate(PfbMenuPannel);
 		Obj.transform.parent = ScrollBase.transform;
 		Obj.transform.localPosition = new Vector3(0.7f,i * pannel_size_y*-1,0f);
@@ -201,8 +201,8 @@ public class MenuBase : MonoBehaviour {
 	}
 
 	public void SetMenu(int id,ArrayList data,int wide,int pre_btn){
-		int doctor_data = 0;
-		int set = 0;
+		int save_id = 0;
+		int data_id = 0;
 		this.pre_btn_name = pre_btn;
 		ArrayList set_menu = new ArrayList();
 		menu_data_wide = wide;
@@ -213,11 +213,11 @@ public class MenuBase : MonoBehaviour {
 		// progress comes from menu_top, or 0 when the save index is negative.
 		for(int i = 0; i < data.Count / wide; i++){
 			if((int)data[i*wide] == id){
-				doctor_data = (int)data[i*wide+1];
-				set = doctor_data < 0 ? 0 : (int)Save.data.menu_top[(doctor_data*Save.data.menu_top_wide)];
+				save_id = (int)data[i*wide+1];
+				data_id = save_id < 0 ? 0 : (int)Save.data.menu_top[(save_id*Save.data.menu_top_wide)];
 				// Per-level fields start at menu_add 32 and repeat every menu_interval 4 ints:
 				// level 2 status is at 4+32+8 = 44.
-				if((int)data[i*this.menu_data_wide+4+this.menu_add+(set*this.menu_interval)] != -1){
+				if((int)data[i*this.menu_data_wide+4+this.menu_add+(data_id*this.menu_interval)] != -1){
 					for(int j = 0; j < wide; j++){
 						set_menu.Add((int)data[i*wide+j]);
 					}
@@ -351,12 +351,12 @@ public class MenuBase : MonoBehaviour {
 	}
 
 	public int GetPageData(int id,int data_id){
-		int set = (int)this.menu_data[id*this.menu_data_wide+6+this.menu_add+(data_id*this.menu_interval)];
+		int page_data = (int)this.menu_data[id*this.menu_data_wide+6+this.menu_add+(data_id*this.menu_interval)];
 		// Entries that open on a later play day read as -1.
 		if(this.GetOpenDays(id) > Save.data.play_days){
-			set = -1;
+			page_data = -1;
 		}
-		return set;
+		return page_data;
 	}
 	
 	public int GetBuyNext(){

@@ -10,7 +10,7 @@ public class PointBase : MonoBehaviour {
 	int get_num;
 
 	bool view_base;
-	bool paneel_base;
+	bool pannel_base;
 
 	int pre_num;
 
@@ -24,7 +24,7 @@ public class PointBase : MonoBehaviour {
 	/// </summary>
 	public void View(bool view, int b_pattern, bool b_pannel){
 		view_base = view;
-		paneel_base = b_pannel;
+		pannel_base = b_pannel;
 		pattern = b_pattern;
 		if(view){
 			PointText.text = num.ToString();
@@ -42,7 +42,7 @@ public class PointBase : MonoBehaviour {
 		// call.
 		if(pre_num != num_data){
 			pre_num = num_data;
-			Base.transform.localScale = (!paneel_base? new Vector3(1.3f,1.3f,1):new Vector3(1.1f,1.1f,1));
+			Base.transform.localScale = (!pannel_base? new Vector3(1.3f,1.3f,1):new Vector3(1.1f,1.1f,1));
 		}
 
 		// The integer division runs before the ceiling, so the step is the gap/10 truncated. Gaps
@@ -54,14 +54,14 @@ public class PointBase : MonoBehaviour {
 		Base.transform.localScale = ((Base.transform.localScale*2)+(new Vector3(1,1,1)))/3;
 
 		// A zero maximum outside a panel shows the blank cell 0 with no text.
-		if(num_max == 0 && !paneel_base && view_base){
+		if(num_max == 0 && !pannel_base && view_base){
 			Base.enabled = true;
 			TexSet(Base, 0, true, 96, 64, 6);
 			PointText.text = string.Empty;
 		}else if(view_base){
 			Base.enabled = true;
 			TexSet(Base, pattern, true, 96, 64, 6);
-			PointText.text = num.ToString() + ((!paneel_base && num_max != 0)? "/"+ num_max.ToString(): string.Empty);
+			PointText.text = num.ToString() + ((!pannel_base && num_max != 0)? "/"+ num_max.ToString(): string.Empty);
 			// The text turns yellow once num reaches a nonzero maximum.
 			PointText.color = (num_max == 0 || num_max > num? defult_color: new Color(1,1,0.3f,1));
 			PointText.transform.localScale = new Vector3((num<100 || num_max < 10)? 0.2f: 0.19f, 0.44f, 0.5f);

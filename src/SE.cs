@@ -48,9 +48,9 @@ public class SE : MonoBehaviour {
 	public void Play(int num){
 	if(Save.data.sound_on == 0)
 	return;
-		AudioSource Test = (AudioSource)SEData[num];
-		Test.volume = volume*serate[num];
-		Test.Play();
+		AudioSource sound = (AudioSource)SEData[num];
+		sound.volume = volume*serate[num];
+		sound.Play();
 	}
 
 	/// <summary>
@@ -59,18 +59,18 @@ public class SE : MonoBehaviour {
 	public void PlayOne(int num){
 	if(Save.data.sound_on == 0)
 	return;
-		AudioSource Test = (AudioSource)SEData[num];
-		Test.volume = volume*serate[num];
+		AudioSource sound = (AudioSource)SEData[num];
+		sound.volume = volume*serate[num];
 
-		if(Test.isPlaying == false)	
-		Test.Play();
+		if(sound.isPlaying == false)	
+		sound.Play();
 	}
 
 	
 	public void Stop(int num){
-		AudioSource Test = (AudioSource)SEData[num];
-		if(Test.isPlaying)	
-		Test.Stop();
+		AudioSource sound = (AudioSource)SEData[num];
+		if(sound.isPlaying)	
+		sound.Stop();
 	}
 
 }

@@ -16,11 +16,11 @@ public class SkillBtn : MonoBehaviour {
 		SetPannel(0, 0);
 	}
 	
-	public void SetPannel(int num1, int numt){
+	public void SetPannel(int design, int give){
 		// Values 5 and up skip 9 cells in the atlas.
-		numt = (numt<5? numt:numt+9);
-		TexSet(Pannel1, num1, true, 32, 32, 30);
-		TexSet(Pannel2, numt, true, 32, 32, 30);
+		give = (give<5? give:give+9);
+		TexSet(Pannel1, design, true, 32, 32, 30);
+		TexSet(Pannel2, give, true, 32, 32, 30);
 	}
 
 	public void TexSet(Renderer Obj, int num, bool right_turn, int n_x, int n_y, int length){

@@ -1722,15 +1722,15 @@ public class UI : MonoBehaviour{
 					int item_rand = Random.Range (0, 100);
 					int seed_rate_rand = Random.Range (0, 1000);
 
-					int seed_rate_compnar = (int)level [soil_level * 5 + 3];
+					int seed_rate_compare = (int)level [soil_level * 5 + 3];
 
 					int seed_rate_plus = pannel_lv + (int)level [soil_level * 5 + 4];
 
 					// item_rand <= level[3] makes a colour-6 tile. Otherwise the cumulative
 					// thresholds in level[0..2] pick colour 2, 3 or 5, and 4 for the rest.
-					PannelSet [i * pannel_data_wide + 2] = item_rand<=seed_rate_compnar ? 6 : 2 + (color_rand<(int)level [soil_level * 5] ? 0 : (color_rand<(int)level [soil_level * 5] + (int)level [soil_level * 5+1] ? 1 : (color_rand<(int)level [soil_level * 5] + (int)level [soil_level * 5+1] + (int)level [soil_level * 5+2] ? 3 : 2  ) ) );
+					PannelSet [i * pannel_data_wide + 2] = item_rand<=seed_rate_compare ? 6 : 2 + (color_rand<(int)level [soil_level * 5] ? 0 : (color_rand<(int)level [soil_level * 5] + (int)level [soil_level * 5+1] ? 1 : (color_rand<(int)level [soil_level * 5] + (int)level [soil_level * 5+1] + (int)level [soil_level * 5+2] ? 3 : 2  ) ) );
 					
-					if( item_rand<=seed_rate_compnar ){
+					if( item_rand<=seed_rate_compare ){
 						PannelSet [i * pannel_data_wide + 3] = 0;
 						seed_rate_counter += seed_rate_plus;
 					}else if( seed_rate_counter >= 1000 ){
