@@ -1180,13 +1180,13 @@ public class GameMain : MonoBehaviour {
 
 		if (girl_evo == -1) {
 
-			ArrayList t20 = new ArrayList ();
-			ArrayList t21 = new ArrayList ();
-			ArrayList t22 = new ArrayList ();
-			ArrayList t23 = new ArrayList ();
-			ArrayList t24 = new ArrayList ();
-			ArrayList t25 = new ArrayList ();
-			ArrayList t26 = new ArrayList ();
+			ArrayList evo0_data = new ArrayList ();
+			ArrayList evo1_data = new ArrayList ();
+			ArrayList evo2_data = new ArrayList ();
+			ArrayList evo3_data = new ArrayList ();
+			ArrayList evo4_data = new ArrayList ();
+			ArrayList evo5_data = new ArrayList ();
+			ArrayList evo6_data = new ArrayList ();
 
 			//test 分岐を出して一気に読み込む
 			for(int i = 0; i < CharaData.Count / d_wide;i++){
@@ -1195,25 +1195,25 @@ public class GameMain : MonoBehaviour {
 				if(type == girl_type){
 					for(int j = 0; j < d_wide;j++){
 						if(evo == 0){
-							t20.Add((int)CharaData[i*d_wide+j]);
+							evo0_data.Add((int)CharaData[i*d_wide+j]);
 						}
 						if(evo == 1){
-							t21.Add((int)CharaData[i*d_wide+j]);
+							evo1_data.Add((int)CharaData[i*d_wide+j]);
 						}
 						if(evo == 2){
-							t22.Add((int)CharaData[i*d_wide+j]);
+							evo2_data.Add((int)CharaData[i*d_wide+j]);
 						}
 						if(evo == 3){
-							t23.Add((int)CharaData[i*d_wide+j]);
+							evo3_data.Add((int)CharaData[i*d_wide+j]);
 						}
 						if(evo == 4){
-							t24.Add((int)CharaData[i*d_wide+j]);
+							evo4_data.Add((int)CharaData[i*d_wide+j]);
 						}
 						if(evo == 5){
-							t25.Add((int)CharaData[i*d_wide+j]);
+							evo5_data.Add((int)CharaData[i*d_wide+j]);
 						}
 						if(evo == 6){
-							t26.Add((int)CharaData[i*d_wide+j]);
+							evo6_data.Add((int)CharaData[i*d_wide+j]);
 						}
 					}
 					// The stage 0 row supplies the starting seed maximum for this type.
@@ -1222,29 +1222,29 @@ public class GameMain : MonoBehaviour {
 					}
 				}
 			}
-			ArrayList t2 = new ArrayList ();
-			t2.Add(t21);
-			t2.Add(t22);
-			t2.Add(t23);
-			t2.Add(t24);
-			t2.Add(t25);
-			t2.Add(t26);
+			ArrayList evo_data = new ArrayList ();
+			evo_data.Add(evo1_data);
+			evo_data.Add(evo2_data);
+			evo_data.Add(evo3_data);
+			evo_data.Add(evo4_data);
+			evo_data.Add(evo5_data);
+			evo_data.Add(evo6_data);
 
-			EvoCheckdata = t2;
+			EvoCheckdata = evo_data;
 
 			//適当を当てる
 			girl_evo = 0;
 			// girl_evo_2 at -1 marks the last stage; GageCheck and the cattle flag read that
 			// marker.
 			girl_evo_2 = 1;
-			girl_body_num = (int)t20 [0 * d_wide + 11];
-			girl_bust_num = (int)t20 [0 * d_wide + 12];
-			girl_leg_num = (int)t20 [0 * d_wide + 13];
-			girl_face_num = (int)t20 [0 * d_wide + 14];
-			girl_hair_style_num = (int)t20 [0 * d_wide + 15];
-			girl_hair_color_num = (int)t20 [0 * d_wide + 16];
-			girl_name_id = (int)t20 [0 * d_wide + 17];
-			girl_cloth_num = (int)t20 [0 * d_wide + 18];
+			girl_body_num = (int)evo0_data [0 * d_wide + 11];
+			girl_bust_num = (int)evo0_data [0 * d_wide + 12];
+			girl_leg_num = (int)evo0_data [0 * d_wide + 13];
+			girl_face_num = (int)evo0_data [0 * d_wide + 14];
+			girl_hair_style_num = (int)evo0_data [0 * d_wide + 15];
+			girl_hair_color_num = (int)evo0_data [0 * d_wide + 16];
+			girl_name_id = (int)evo0_data [0 * d_wide + 17];
+			girl_cloth_num = (int)evo0_data [0 * d_wide + 18];
 		} else if(girl_evo < EvoCheckdata.Count){
 			ArrayList tempEvoCheckdata = (ArrayList)EvoCheckdata [girl_evo];
 			bool check = false;
