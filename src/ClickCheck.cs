@@ -59,7 +59,6 @@ public class ClickCheck : MonoBehaviour {
 	/// Clears the press so BtnOn accepts a new click without waiting for the release cycle.
 	/// </summary>
 	public void DragReset(){
-		on_check = true;
 		on_once = false;
 		on_check = false;
 	}

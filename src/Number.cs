@@ -27,7 +27,7 @@ public class Number : MonoBehaviour {
 	public void SetNumber(int num){
 		// Number of digits minus one; 0 and negatives give 0. Digits above this length get tile 0
 		// (blank), so leading zeros are hidden.
-		int length = (num > 0? Mathf.FloorToInt(Mathf.Log10(num*1.0f)): 0);
+		int length = (num > 0? Mathf.FloorToInt(Mathf.Log10(num)): 0);
 
 		// Each digit tile is digit+1, because tile 0 is the blank.
 		TexSet(Number7, (length < 6? 0: 1+Mathf.FloorToInt(num/Mathf.Pow(10, 6))%10), true, 80, 96, 6);
