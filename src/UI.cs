@@ -1098,7 +1098,7 @@ public class UI : MonoBehaviour{
 	/// </summary>
 	public void StartOrb(int id, int color_num, int point, int point_up ){
 
-		int color_num2;
+		int slot_color;
 
 		float rad;
 
@@ -1116,9 +1116,9 @@ public class UI : MonoBehaviour{
 			continue_bool = true;
 			// Takes the first free slot (colour -1). With no free slot that orb is not launched.
 			while( continue_bool && i < OrbSet.Count/orb_wide  ){
-				color_num2 = (int)OrbSet[i*orb_wide+1];
+				slot_color = (int)OrbSet[i*orb_wide+1];
 
-				if( color_num2 == -1 ){
+				if( slot_color == -1 ){
 					OrbSet[i*orb_wide+1] = color_num;
 					OrbSet[i*orb_wide+2] = point_up;
 
@@ -1331,25 +1331,25 @@ public class UI : MonoBehaviour{
 			Obj5 = (Transform)PannelSet[i*pannel_data_wide+5];
 			RObj5 = Obj5.GetComponent<Renderer>();
 			
-			int color_num1 = (int)PannelSet[i*pannel_data_wide+2];
-			int item_num1 = (int)PannelSet[i*pannel_data_wide+3];
-			// item_num2 is the count up to the threshold and item_num3 the excess. With threshold
+			int color_num = (int)PannelSet[i*pannel_data_wide+2];
+			int item_num = (int)PannelSet[i*pannel_data_wide+3];
+			// item_fill is the count up to the threshold and item_over the excess. With threshold
 			// 10 and 25 items, they are 10 and 15.
-			int item_num2 = item_num1<=item_border ? item_num1 : item_border;
-			int item_num3 = item_num1<=item_border ? 0 : item_num1-item_border;
+			int item_fill = item_num<=item_border ? item_num : item_border;
+			int item_over = item_num<=item_border ? 0 : item_num-item_border;
 
-			if( color_num1 > 0 ){
-                TexSet(RObj, color_num1 - 2, true, 128, 128, 16);
+			if( color_num > 0 ){
+                TexSet(RObj, color_num - 2, true, 128, 128, 16);
 
 				// The sprite grows with the count, and a full tile adds its colour to the frame
 				// index.
-				TexSet(RObj2, 7+Mathf.FloorToInt((item_num2+4)*2/item_border) + (item_num2!=item_border ? 0 : color_num1), true, 128, 128, 16 );
-				TexSet(RObj3, Mathf.FloorToInt(item_num3/item_border - 1), true, 40, 32, 16 );
+				TexSet(RObj2, 7+Mathf.FloorToInt((item_fill+4)*2/item_border) + (item_fill!=item_border ? 0 : color_num), true, 128, 128, 16 );
+				TexSet(RObj3, Mathf.FloorToInt(item_over/item_border - 1), true, 40, 32, 16 );
 
-				Obj2.localScale = new Vector3 ( 0.5f+item_num2*0.06f+item_num3*0.01f, 0.5f+item_num2*0.06f+item_num3*0.01f,1);
+				Obj2.localScale = new Vector3 ( 0.5f+item_fill*0.06f+item_over*0.01f, 0.5f+item_fill*0.06f+item_over*0.01f,1);
 
 				RObj2.enabled = true;
-				RObj3.enabled = item_num3 > 10;
+				RObj3.enabled = item_over > 10;
 				RObj.enabled = true;
 				RObj5.enabled = false;
 
